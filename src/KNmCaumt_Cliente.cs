@@ -170,20 +170,20 @@ namespace KNmCaumtBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] objData;
-            // Anything other than DBNull must already be an object[]. Any other type fails the
-            // cast, and the general handler reports it.
-            if (!(Data is DBNull))
-            {
-                objData = (object[])Data;
-            }
-            else
-            {
-                objData = new object[1];
-                objData[0] = "";
-            }
+            object[] objData = null;
             try
             {
+                // Anything other than DBNull must already be an object[]. Any other type fails the
+                // cast, and the general handler reports it.
+                if (!(Data is DBNull))
+                {
+                    objData = (object[])Data;
+                }
+                else
+                {
+                    objData = new object[1];
+                    objData[0] = "";
+                }
                 return this.com.AS_DataRequest(ProviderName, objData);
             }
             catch (FaultException ex)
