@@ -65,7 +65,11 @@ namespace KNmCaumtBD
             g_valueA = valueA;
             g_valueB = valueB;
             // Keeps valueA and valueB so InicializaServer can build an identical channel later.
-            // The previous channel is replaced without being closed.
+            // The previous channel is aborted, as it may be faulted after a failed call.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ValreviaDiscovery.ServiceWrapper<IKNmCaumtWCF>(valueA, valueB).Channel;
         }
 
