@@ -55,8 +55,8 @@ namespace KNmCaumtBD
             // ProgramLogin returns 0 on its own communication or timeout failure instead of
             // throwing. In that case the caller goes on to retry on the new channel, and only a
             // result of 1 stops it here.
-            int SMS = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
-            if (SMS == 1)
+            int intResultado = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
+            if (intResultado == 1)
                 throw new COMException(g_Txterror);
         }
 
