@@ -510,9 +510,8 @@ namespace KNmCaumtBD
         {
             try
             {
-                object[] objArrProg = (object[])pDataIN;
-                Int32 stResult = this.com.GenerarRMT(objArrProg);
-                return stResult;
+                object[] arrIN = (object[])pDataIN;
+                return this.com.GenerarRMT(arrIN);
             }
             catch (FaultException ex)
             {
@@ -536,8 +535,8 @@ namespace KNmCaumtBD
         {
             try
             {
-                object[] objArrProg = (object[])pDataIN;
-                this.com.AsignaEmpresa(objArrProg);
+                object[] arrIN = (object[])pDataIN;
+                this.com.AsignaEmpresa(arrIN);
             }
             catch (FaultException ex)
             {
